@@ -25,11 +25,8 @@ namespace UnityEngine
 
         public GameObject(string name) { this.name = name; }
 
-        public bool activeSelf { get; private set; }
-
         public void SetActive(bool value)
         {
-            activeSelf = value;
             Console.WriteLine($"{name} {(value ? "shown" : "hidden")}");
         }
 
