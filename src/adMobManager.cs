@@ -107,9 +107,11 @@ public class adMobManager : MonoBehaviour
         // hiding them.
         if(PlayerPrefs.GetInt("RemoveAds") < 1)
         {
+            // A banner loaded before is destroyed, so that it is not left on screen.
+            bannerView1?.Destroy();
             bannerView1 = new BannerView(BannerIdHome, AdSize.Banner, AdPosition.Bottom);
-            // Create an empty ad request.
-            AdRequest request = new AdRequest.Builder().Build();
+            // Create an ad request that carries the consent's "npa" value.
+            AdRequest request = new AdRequest.Builder().AddExtra("npa", consent).Build();
             // Load the banner with the request.
             bannerView1.LoadAd(request);
         }
@@ -135,19 +137,19 @@ public class adMobManager : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("RemoveAds") < 1)
         {
+            bannerView2?.Destroy();
             if (isOnTop)
             {
                 bannerView2 = new BannerView(BannerIdGameplay, AdSize.Banner, AdPosition.Top);
-                // Only the top-positioned gameplay banner sends the "npa" extra; the bottom
-                // variant and the home banner build requests without it.
+                // Every banner request sends the "npa" extra, so a denied consent is honoured.
                 AdRequest request = new AdRequest.Builder().AddExtra("npa", consent).Build();
                 bannerView2.LoadAd(request);
             }
             else
             {
                 bannerView2 = new BannerView(BannerIdGameplay, AdSize.Banner, AdPosition.Bottom);
-                // Create an empty ad request.
-                AdRequest request = new AdRequest.Builder().Build();
+                // Create an ad request that carries the consent's "npa" value.
+                AdRequest request = new AdRequest.Builder().AddExtra("npa", consent).Build();
                 // Load the banner with the request.
                 bannerView2.LoadAd(request);
             }

@@ -54,6 +54,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) => Console.WriteLine($"banner {adUnitId} loaded at {position}{request}");
         public void Show() => Console.WriteLine($"banner {adUnitId} shown");
         public void Hide() => Console.WriteLine($"banner {adUnitId} hidden");
+        public void Destroy() => Console.WriteLine($"banner {adUnitId} destroyed");
     }
 
     public class InterstitialAd

@@ -71,20 +71,23 @@ public class AdMobManagerTests
     }
 
     [Fact]
-    public void HomeBannerLoadsAtTheBottomAndHidesAndShows()
+    public void HomeBannerLoadsAtTheBottomWithNpaAndHidesAndShowsAndIsDestroyedWhenLoadedAgain()
     {
+        PlayerPrefs.SetInt("myconcent", 2);
         var manager = Launch();
         Printed();
         manager.LoadBanner1();
         manager.hideBannerView1();
         manager.showBannerView1();
-        Assert.Equal(new[] { "banner home loaded at Bottom", "banner home hidden", "banner home shown" }, Printed());
+        manager.LoadBanner1();
+        Assert.Equal(new[] { "banner home loaded at Bottom npa=1", "banner home hidden", "banner home shown", "banner home destroyed", "banner home loaded at Bottom npa=1" },
+            Printed());
     }
 
     [Theory]
     [InlineData(true, "banner gameplay loaded at Top npa=1")]
-    [InlineData(false, "banner gameplay loaded at Bottom")]
-    public void GameplayBannerLoadsOnTopWithNpaElseAtTheBottomWithout(bool isOnTop, string loaded)
+    [InlineData(false, "banner gameplay loaded at Bottom npa=1")]
+    public void GameplayBannerLoadsOnTopElseAtTheBottomWithNpaAndIsDestroyedWhenLoadedAgain(bool isOnTop, string loaded)
     {
         PlayerPrefs.SetInt("myconcent", 2);
         var manager = Launch(isOnTop: isOnTop);
@@ -92,7 +95,8 @@ public class AdMobManagerTests
         manager.LoadBanner2();
         manager.hideBannerView2();
         manager.showBannerView2();
-        Assert.Equal(new[] { loaded, "banner gameplay hidden", "banner gameplay shown" }, Printed());
+        manager.LoadBanner2();
+        Assert.Equal(new[] { loaded, "banner gameplay hidden", "banner gameplay shown", "banner gameplay destroyed", loaded }, Printed());
     }
 
     [Theory]
