@@ -208,6 +208,10 @@ public class adMobManager : MonoBehaviour
         SetAdsOnOff();
         if (adsAllowed)
         {
+            // The interstitials requested before are destroyed before they are replaced.
+            interstitialPlay?.Destroy();
+            interstitialLevel?.Destroy();
+            interstitialExit?.Destroy();
             RequestPlayInterStital();
             RequestLevelsInterStital();
             RequestExitInterStital();
@@ -270,6 +274,7 @@ public class adMobManager : MonoBehaviour
                 else
                 {
                     //if not loaded try loading again
+                    interstitialPlay.Destroy();
                     RequestPlayInterStital();
                 }
             }
@@ -291,6 +296,7 @@ public class adMobManager : MonoBehaviour
                 else
                 {
                     //if not loaded try loading again
+                    interstitialExit.Destroy();
                     RequestExitInterStital();
                 }
             }
@@ -313,6 +319,7 @@ public class adMobManager : MonoBehaviour
                 else
                 {
                     //if not loaded try loading again
+                    interstitialLevel.Destroy();
                     RequestLevelsInterStital();
                 }
             }

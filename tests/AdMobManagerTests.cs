@@ -108,7 +108,8 @@ public class AdMobManagerTests
         Printed();
         manager.SetGameConsent(choice);
         Assert.Equal(choice, PlayerPrefs.GetInt("myconcent"));
-        Assert.Equal(Loads(npa), Printed());
+        var destroyed = new[] { "interstitial play destroyed", "interstitial level destroyed", "interstitial exit destroyed" };
+        Assert.Equal(Loads(npa).Take(1).Concat(destroyed).Concat(Loads(npa).Skip(1)), Printed());
 
         adMobManager._instance = null; // the next launch
         Launch();
@@ -129,12 +130,12 @@ public class AdMobManagerTests
     }
 
     [Fact]
-    public void AnInterstitialThatDidNotLoadIsNotShownButRequestedAgain()
+    public void AnInterstitialThatDidNotLoadIsNotShownButDestroyedAndRequestedAgain()
     {
         var manager = Launch(playId: "");
         Assert.Contains("interstitial failed to load: no ad unit id", Printed());
         manager.ShowInterAdPlay();
-        Assert.Equal(new[] { "Showed adMob interstitial play", "interstitial failed to load: no ad unit id" }, Printed());
+        Assert.Equal(new[] { "Showed adMob interstitial play", "interstitial  destroyed", "interstitial failed to load: no ad unit id" }, Printed());
     }
 
     [Fact]
