@@ -61,9 +61,9 @@ public class adMobManager : MonoBehaviour
         }
         else
         {
-            // A stored 0 counts as no choice made, so the prompt opens just as when the key is
+            // A stored Unset counts as no choice made, so the prompt opens just as when the key is
             // absent.
-            if (PlayerPrefs.GetInt("myconcent") == 0)
+            if (PlayerPrefs.GetInt("myconcent") == (int)GDPRConsent.Unset)
             {
                 concentPromptObj.SetActive(true);
             }
@@ -179,9 +179,9 @@ public class adMobManager : MonoBehaviour
         {
             consent = "0";
 
-            // The stored value is 1 even when Unset was passed in, so after this call Start no
+            // The stored value is Accept even when Unset was passed in, so after this call Start no
             // longer reopens the prompt.
-            PlayerPrefs.SetInt("myconcent", 1);
+            PlayerPrefs.SetInt("myconcent", (int)GDPRConsent.Accept);
 
             // The interstitials are requested again so that their new requests carry the updated
             // "npa" value.
@@ -190,9 +190,9 @@ public class adMobManager : MonoBehaviour
         else
         {
             consent = "1";
-            // A stored 2 marks Deny; Start reads it back and sets consent to "1" on the next
+            // Deny is stored; Start reads it back and sets consent to "1" on the next
             // launch.
-            PlayerPrefs.SetInt("myconcent", 2);
+            PlayerPrefs.SetInt("myconcent", (int)GDPRConsent.Deny);
 
             RequestInterstitial();
         }
